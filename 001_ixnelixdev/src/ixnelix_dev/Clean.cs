@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixnelix
+{
+	class Clean
+	{
+        public static String String(String s) {
+            return s.Replace("\0", "");
+        }
+	}
+}

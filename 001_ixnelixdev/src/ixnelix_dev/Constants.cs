@@ -1,0 +1,5 @@
+namespace Ixnelix {
+	class Constants {
+                
+	}
+}

@@ -1,0 +1,12 @@
+namespace Ixnelix
+{
+	/// <summary>
+	/// Summary description for Constants.
+	/// </summary>
+	class Constants
+	{
+		public Constants()
+		{
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System.Data.SqlClient;
+using System.Windows.Forms;
+using log4net;
+
+
+namespace Ixnelix
+{
+}
