@@ -194,7 +194,7 @@ namespace Ixnelix
 				// that holds the 'Name' as well as the 'relative name' for this
 				// file-system entry in the 'Tag'
 				TreeNode node = treeNode.Nodes.Add(subDir.Name);
-				node.Tag = subDir.FullName.Replace(this._rootDir, "") + @"\";
+				node.Tag = subDir.FullName.Replace(this._rootDir, "").Replace(Path.DirectorySeparatorChar, '\\') + @"\";
 				
 				// For the new node - if it contains Any File System entry
 				// Then we put in a Dummy node to show the [+](Expand) sign on the node

@@ -17,7 +17,7 @@ namespace Ixnelix
 			if(null != form)
 			{
 				_step = form.Step;
-				_statusBar = form.MainStatusBar;
+				_statusBar = form.mainStatusBar;
 			}
 		}
 

@@ -75,7 +75,7 @@ namespace Ixnelix {
         }
 
         public static string RelativePathNoExt(string root, FileInfo file) {
-            string relPath = file.FullName.Replace(root, "");
+            string relPath = file.FullName.Replace(root, "").Replace(Path.DirectorySeparatorChar, '\\');
             return relPath.Substring(0, relPath.Length - file.Extension.Length);
         }
 

@@ -174,8 +174,8 @@ namespace Ixnelix
 					if(Program.App != null)
 					{
 						Program.App.SetStatus("Complete");
-						SyncComplete();
 					}
+					SyncComplete();
 				}
 			}
 		}

@@ -90,7 +90,7 @@ namespace Ixnelix
 			privates.LoadDirs();
 			
 			ArrayList removeArray = new ArrayList();
-			if (Program.Mode == ProgramMode.GUIMode)
+			if (Program.RunMode == ProgramMode.GUIMode)
 			{
 				// remove all subsets of directories
 				foreach (string skip in privates)
@@ -240,11 +240,11 @@ namespace Ixnelix
 
 				if (item is DirectoryInfo)
 				{
-					if (loadPrivates || !privates.ContainsDirectory(item.FullName.Replace(root, "") + "\\"))
+					if (loadPrivates || !privates.ContainsDirectory(item.FullName.Replace(root, "").Replace(Path.DirectorySeparatorChar, '\\') + "\\"))
 					{
 						DirectoryInfo dir = (DirectoryInfo)item;
 						Ixnelix.Remote.FavData.DirectoryRow row = dirTable.NewDirectoryRow();
-						row.Directory = "\\" + dir.Parent.FullName.Substring(root.Length) + "\\" + dir.Name + "\\";
+						row.Directory = "\\" + dir.Parent.FullName.Substring(root.Length).Replace(Path.DirectorySeparatorChar, '\\') + "\\" + dir.Name + "\\";
 						row.DirName = dir.Name;
 						DateTime setTime = new DateTime(dir.LastWriteTime.Year, 
 							dir.LastWriteTime.Month, dir.LastWriteTime.Day, 
@@ -267,7 +267,7 @@ namespace Ixnelix
 						{
 							counter++;
 							FavData.FavoriteRow row = table.NewFavoriteRow();
-							row.Directory = info.DirectoryName.Substring(root.Length) + "\\";
+							row.Directory = info.DirectoryName.Substring(root.Length).Replace(Path.DirectorySeparatorChar, '\\') + "\\";
 							row.FavName = Paths.FileNameNoExt(info);
 							row.Url = Ixnelix.IniFile.ReadValue("InternetShortcut", "URL", info.FullName);
 							string dataString = String.Empty;
@@ -297,7 +297,7 @@ namespace Ixnelix
 			if (hasTrailingSpaces)
 			{
 				Logger.Log.Warn("One or more favorites with trailing spaces detected! ");
-				if (Program.Mode == ProgramMode.GUIMode)
+				if (Program.RunMode == ProgramMode.GUIMode)
 				{
 					MessageBox.Show("One or more favorites with trailing spaces detected! ",
 						"Warning");

@@ -1,4 +1,3 @@
-using PInvoke;
 using System.Windows.Forms;
 
 

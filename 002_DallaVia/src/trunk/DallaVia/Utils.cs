@@ -6,7 +6,6 @@ using log4net.Layout;
 using log4net.Appender;
 using log4net.Filter;
 using log4net.Config;
-using PInvoke;
 
 
 namespace Ixnelix
