@@ -5,6 +5,9 @@ using System.Net;
 using System.Threading;
 using Ixnelix;
 
+// The GUI tests share one display and the in-process tests one user data folder.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Ixnelix.Tests
 {
 	/// <summary>
@@ -144,8 +147,7 @@ namespace Ixnelix.Tests
 			}
 		}
 
-		/// <summary>Types keys into the window of that title, as a person at the keyboard (xdotool).</summary>
-		public static void Keys(string title, params string[] keys)
+		static string Window(string title)
 		{
 			string window = "";
 			for (int i = 0; i < 100 && window == ""; i++)
@@ -156,10 +158,28 @@ namespace Ixnelix.Tests
 				search.WaitForExit();
 			}
 			Thread.Sleep(500);
+			return window;
+		}
+
+		/// <summary>Types keys into the window of that title, as a person at the keyboard (xdotool).</summary>
+		public static void Keys(string title, params string[] keys)
+		{
+			string window = Window(title);
 			foreach (string key in keys)
 			{
 				Process.Start("xdotool", "windowfocus " + window).WaitForExit();
 				Process.Start("xdotool", "key --window " + window + " " + key).WaitForExit();
+				Thread.Sleep(500);
+			}
+		}
+
+		/// <summary>Clicks each point (x, y pairs) of the window of that title.</summary>
+		public static void Click(string title, params int[] points)
+		{
+			string window = Window(title);
+			for (int i = 0; i < points.Length; i += 2)
+			{
+				Process.Start("xdotool", "mousemove --window " + window + " " + points[i] + " " + points[i + 1] + " click 1").WaitForExit();
 				Thread.Sleep(500);
 			}
 		}

@@ -44,8 +44,8 @@ namespace Ixnelix
 				ArrayList remove = new ArrayList();
 				foreach (FavData.FavoriteRow row in _favData.Favorite)
 				{
-					if (filePrivates.Contains(row.Directory + row.FavName)
-						|| dirPrivates.ContainsDirectory(row.Directory))
+					if (filePrivates.Contains("\\" + row.Directory + row.FavName)
+						|| dirPrivates.ContainsDirectory("\\" + row.Directory))
 					{
 						remove.Add(row);
 					}
