@@ -116,7 +116,7 @@ namespace Ixnelix
 			{
 				return;
 			}
-			ProcessStartInfo info = new ProcessStartInfo(Application.StartupPath + "\\DallaVia.exe");
+			ProcessStartInfo info = new ProcessStartInfo(Path.Combine(Application.StartupPath, "DallaVia.exe"));
 			info.UseShellExecute = false;
 			info.WorkingDirectory = Application.StartupPath;
 			Process.Start(info);

@@ -57,7 +57,7 @@ namespace Ixnelix
 		public static void AddAutoSync()
 		{
 			RegistryKey k = Registry.CurrentUser.CreateSubKey(Run);
-			k.SetValue(AutoSyncValue, Application.StartupPath + "\\DallaVia.exe");
+			k.SetValue(AutoSyncValue, System.IO.Path.Combine(Application.StartupPath, "DallaVia.exe"));
 			k.Close();
 		}
 

@@ -173,6 +173,15 @@ namespace Ixnelix.Tests
 			}
 		}
 
+		/// <summary>Types text into the window of that title.</summary>
+		public static void Type(string title, string text)
+		{
+			string window = Window(title);
+			Process.Start("xdotool", "windowfocus " + window).WaitForExit();
+			Process.Start("xdotool", "type --window " + window + " " + text).WaitForExit();
+			Thread.Sleep(500);
+		}
+
 		/// <summary>Clicks each point (x, y pairs) of the window of that title.</summary>
 		public static void Click(string title, params int[] points)
 		{
