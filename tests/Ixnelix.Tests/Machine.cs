@@ -86,7 +86,7 @@ namespace Ixnelix.Tests
 			File.WriteAllText(path, "[InternetShortcut]\r\nURL=" + url + "\r\n");
 		}
 
-		public void SetUser(string user, string password)
+		public void SetUser(string user, string password, int autoSyncDelaySeconds = 0)
 		{
 			Settings settings = new Settings();
 			Settings.MainRow row = settings.Main.NewMainRow();
@@ -95,6 +95,8 @@ namespace Ixnelix.Tests
 			row.RevisionNumber = 0;
 			row.LastSyncDate = DateTime.Now;
 			row.AutoUpdates = false;
+			if (autoSyncDelaySeconds > 0)
+				row.AutoSyncDelaySeconds = autoSyncDelaySeconds;
 			settings.Main.AddMainRow(row);
 			settings.WriteXml(Path.Combine(DataPath, "Ixnelix.config"), System.Data.XmlWriteMode.IgnoreSchema);
 		}

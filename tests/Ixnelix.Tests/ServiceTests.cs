@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Ixnelix.Tests
+{
+	public class ServiceTests
+	{
+		[Fact]
+		public void ServiceSyncsEachChangeWithoutItsStatusWindow()
+		{
+			Machine machine = new Machine();
+			string user = "u" + Guid.NewGuid().ToString("N");
+			machine.SetUser(user, "pw");
+			Directory.CreateDirectory(machine.Favorites);
+			using (Process service = machine.Launch("DallaVia.exe", ""))
+			{
+				try
+				{
+					Thread.Sleep(3000);
+					machine.AddFavorite("First.url", "http://first.example/");
+					Assert.True(Machine.Eventually(() => Machine.Stored(user).Contains("First")));
+					Thread.Sleep(15000);                   // the sync is seen complete, then watching resumes
+					machine.AddFavorite("Second.url", "http://second.example/");
+					Assert.True(Machine.Eventually(() => Machine.Stored(user).Contains("Second")));
+					Assert.False(service.HasExited);
+				}
+				finally
+				{
+					service.Kill();
+				}
+			}
+		}
+
+		[Fact]
+		public void ServiceChecksTheServerEveryAutoSyncDelaySeconds()
+		{
+			string user = "u" + Guid.NewGuid().ToString("N");
+			Machine other = new Machine(), watched = new Machine();
+			other.SetUser(user, "pw");
+			watched.SetUser(user, "pw", 5);
+			Directory.CreateDirectory(watched.Favorites);
+			using (Process service = watched.Launch("DallaVia.exe", ""))
+			{
+				try
+				{
+					other.AddFavorite("Elsewhere.url", "http://elsewhere.example/");
+					Assert.Equal(0, other.Client("/silent"));
+					Assert.True(Machine.Eventually(() => File.Exists(Path.Combine(watched.Favorites, "Elsewhere.url"))));
+				}
+				finally
+				{
+					service.Kill();
+				}
+			}
+		}
+	}
+}
