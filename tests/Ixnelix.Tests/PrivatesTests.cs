@@ -37,6 +37,7 @@ namespace Ixnelix.Tests
 			Assert.DoesNotContain("Example", stored);
 			Assert.DoesNotContain("Daily", stored);
 			Assert.DoesNotContain("Weekly", stored);
+			Assert.DoesNotContain("News", stored);
 			Assert.Contains("Other", stored);
 			Assert.True(File.Exists(Path.Combine(machine.Favorites, "Example.url")));
 			Assert.True(File.Exists(Path.Combine(machine.Favorites, "News/Weekly.url")));
@@ -74,22 +75,19 @@ namespace Ixnelix.Tests
 		}
 
 		[Fact]
-		public void RemovePrivatesFromLocalSetDropsWholeFoldersOnlyInTheWindow()
+		public void RemovePrivatesFromLocalSetDropsPrivateFilesAndWholeFoldersInBothModes()
 		{
 			Write(Paths.NoSyncList, "\\News\\", "\\Example");
 			try
 			{
-				Program.RunMode = ProgramMode.GUIMode;
-				Set().Save(Paths.LocalSet);
-				FavSet local = FavSet.RemovePrivatesFromLocalSet();
-				Assert.Equal(new[] { "Other", "Plan" }, Names(local));
-				Assert.Equal(1, local.Directories.Count);
-
-				Program.RunMode = ProgramMode.SimpleMode;
-				Set().Save(Paths.LocalSet);
-				local = FavSet.RemovePrivatesFromLocalSet();
-				Assert.Null(local.Directories.FindByDirectoryDirName("\\\\News\\", "News"));
-				Assert.NotNull(local.Directories.FindByDirectoryDirName("\\\\News\\Sport\\", "Sport"));
+				foreach (ProgramMode mode in new[] { ProgramMode.GUIMode, ProgramMode.SimpleMode })
+				{
+					Program.RunMode = mode;
+					Set().Save(Paths.LocalSet);
+					FavSet local = FavSet.RemovePrivatesFromLocalSet();
+					Assert.Equal(new[] { "Other", "Plan" }, Names(local));
+					Assert.Equal(1, local.Directories.Count);
+				}
 			}
 			finally
 			{

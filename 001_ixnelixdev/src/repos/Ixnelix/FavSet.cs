@@ -54,6 +54,18 @@ namespace Ixnelix
 				{
 					_favData.Favorite.RemoveFavoriteRow(removeRow);
 				}
+				remove.Clear();
+				foreach (FavData.DirectoryRow row in _favData.Directory)
+				{
+					if (dirPrivates.ContainsDirectory(row.Directory))
+					{
+						remove.Add(row);
+					}
+				}
+				foreach (FavData.DirectoryRow removeRow in remove)
+				{
+					_favData.Directory.RemoveDirectoryRow(removeRow);
+				}
 			}
 
 			Trace.WriteLine("Set Loaded:" + DateTime.Now.Subtract(startTime));
