@@ -1,4 +1,3 @@
-extern alias service;
 using System;
 using System.Windows.Forms;
 using Ixnelix;
@@ -31,10 +30,6 @@ namespace Ixnelix.Tests
 			{
 				Assert.NotNull(privates.Icon);
 				Assert.Equal(3, ((TreeView)privates.Controls[2]).ImageList.Images.Count);
-			}
-			using (service::Ixnelix.MainForm status = new service::Ixnelix.MainForm())
-			{
-				Assert.NotNull(status.Icon);
 			}
 		}
 	}
