@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Net;
 using System.Windows.Forms;
 using Ixnelix.Remote;
@@ -62,27 +63,12 @@ namespace Ixnelix
 		/// </summary>
 		public static int RemovePrivates()
 		{
-			Privates files = new Privates();
-			files.LoadFiles();
-			Privates dirs = new Privates();
-			dirs.LoadDirs();
-
 			FavSet all = new FavSet();
 			all.Create(RegistrySettings.GetFavsFolder());
 			FavData privates = new FavData();
-			foreach (FavData.FavoriteRow row in all.Favorites)
+			foreach (DataRow row in all.PrivateRows())
 			{
-				if (files.Contains("\\" + row.Directory + row.FavName) || dirs.ContainsDirectory("\\" + row.Directory))
-				{
-					privates.Favorite.Rows.Add(row.ItemArray);
-				}
-			}
-			foreach (FavData.DirectoryRow row in all.Directories)
-			{
-				if (dirs.ContainsDirectory(row.Directory))
-				{
-					privates.Directory.Rows.Add(row.ItemArray);
-				}
+				privates.Tables[row.Table.TableName].Rows.Add(row.ItemArray);
 			}
 			return CreateService().RemovePrivates(Properties.Default.UserName, Properties.Default.Password, privates);
 		}

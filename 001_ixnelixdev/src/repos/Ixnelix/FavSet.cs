@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Web.Services.Protocols;
@@ -34,41 +35,44 @@ namespace Ixnelix
 		{
 			DateTime startTime = DateTime.Now;
 			_favData.ReadXml(setPath);
+			foreach (DataRow removeRow in PrivateRows())
+			{
+				removeRow.Table.Rows.Remove(removeRow);
+			}
+
+			Trace.WriteLine("Set Loaded:" + DateTime.Now.Subtract(startTime));
+		}
+
+		/// <summary>
+		/// The favorites and directories of this set that the NoSyncList keeps private.
+		/// </summary>
+		public ArrayList PrivateRows()
+		{
 			Privates filePrivates = new Privates();
 			Privates dirPrivates = new Privates();
 			filePrivates.LoadFiles();
 			dirPrivates.LoadDirs();
 
+			ArrayList rows = new ArrayList();
 			if (filePrivates.Count > 0 || dirPrivates.Count > 0)
 			{
-				ArrayList remove = new ArrayList();
 				foreach (FavData.FavoriteRow row in _favData.Favorite)
 				{
 					if (filePrivates.Contains("\\" + row.Directory + row.FavName)
 						|| dirPrivates.ContainsDirectory("\\" + row.Directory))
 					{
-						remove.Add(row);
+						rows.Add(row);
 					}
 				}
-				foreach (FavData.FavoriteRow removeRow in remove)
-				{
-					_favData.Favorite.RemoveFavoriteRow(removeRow);
-				}
-				remove.Clear();
 				foreach (FavData.DirectoryRow row in _favData.Directory)
 				{
 					if (dirPrivates.ContainsDirectory(row.Directory))
 					{
-						remove.Add(row);
+						rows.Add(row);
 					}
 				}
-				foreach (FavData.DirectoryRow removeRow in remove)
-				{
-					_favData.Directory.RemoveDirectoryRow(removeRow);
-				}
 			}
-
-			Trace.WriteLine("Set Loaded:" + DateTime.Now.Subtract(startTime));
+			return rows;
 		}
 
 		public void RemoveDeleted()
