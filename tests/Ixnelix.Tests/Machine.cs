@@ -73,6 +73,12 @@ namespace Ixnelix.Tests
 			}
 		}
 
+		/// <summary>A user name the stand-in has not seen.</summary>
+		public static string NewUser()
+		{
+			return "u" + Guid.NewGuid().ToString("N");
+		}
+
 		/// <summary>The stand-in's store of a user, as XML.</summary>
 		public static string Stored(string user)
 		{

@@ -16,7 +16,7 @@ namespace Ixnelix.Tests
 			machine.AddFavorite("Example.url", "http://example.com/");
 			machine.AddFavorite("News/Daily.url", "http://news.example/daily");
 			machine.AddFavorite("News/Weekly.url", "http://news.example/weekly");
-			string user = "u" + Guid.NewGuid().ToString("N");
+			string user = Machine.NewUser();
 			machine.SetUser(user, "pw");
 			Assert.Equal(0, machine.Client("/silent"));
 			string noSyncList = Path.Combine(machine.DataPath, "NoSyncList.txt");

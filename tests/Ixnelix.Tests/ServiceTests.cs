@@ -12,7 +12,7 @@ namespace Ixnelix.Tests
 		public void ServiceSyncsEachChangeWithoutItsStatusWindow()
 		{
 			Machine machine = new Machine();
-			string user = "u" + Guid.NewGuid().ToString("N");
+			string user = Machine.NewUser();
 			machine.SetUser(user, "pw");
 			Directory.CreateDirectory(machine.Favorites);
 			using (Process service = machine.Launch("DallaVia.exe", ""))
@@ -37,7 +37,7 @@ namespace Ixnelix.Tests
 		[Fact]
 		public void ServiceChecksTheServerEveryAutoSyncDelaySeconds()
 		{
-			string user = "u" + Guid.NewGuid().ToString("N");
+			string user = Machine.NewUser();
 			Machine other = new Machine(), watched = new Machine();
 			other.SetUser(user, "pw");
 			watched.SetUser(user, "pw", 5);

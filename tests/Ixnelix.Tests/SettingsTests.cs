@@ -21,7 +21,7 @@ namespace Ixnelix.Tests
 		{
 			Machine machine = new Machine();
 			string run = Path.Combine(machine.Home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/run/values.xml");
-			string user = "u" + Guid.NewGuid().ToString("N");
+			string user = Machine.NewUser();
 
 			using (Process options = machine.Launch("Ixnelix.exe", "/options"))
 			{

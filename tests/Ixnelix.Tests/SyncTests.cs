@@ -8,11 +8,6 @@ namespace Ixnelix.Tests
 {
 	public class SyncTests
 	{
-		static string NewUser()
-		{
-			return "u" + Guid.NewGuid().ToString("N");
-		}
-
 		static int SettingsRevision(Machine machine)
 		{
 			try
@@ -31,7 +26,7 @@ namespace Ixnelix.Tests
 			Machine machine = new Machine();
 			machine.AddFavorite("Example.url", "http://example.com/");
 			machine.AddFavorite("News/Daily.url", "http://news.example/daily");
-			string user = NewUser();
+			string user = Machine.NewUser();
 			machine.SetUser(user, "pw");
 
 			using (Process client = machine.Launch("Ixnelix.exe", ""))
@@ -53,7 +48,7 @@ namespace Ixnelix.Tests
 		[Fact]
 		public void SilentSyncCarriesAddsAndDeletesBetweenTwoMachines()
 		{
-			string user = NewUser();
+			string user = Machine.NewUser();
 			Machine one = new Machine(), two = new Machine();
 			one.AddFavorite("Example.url", "http://example.com/");
 			one.AddFavorite("News/Daily.url", "http://news.example/daily");
@@ -78,7 +73,7 @@ namespace Ixnelix.Tests
 		[Fact]
 		public void SilentSyncOfAnInvalidUserSendsNothing()
 		{
-			string user = NewUser();
+			string user = Machine.NewUser();
 			Machine owner = new Machine(), other = new Machine();
 			owner.SetUser(user, "pw");
 			Assert.Equal(0, owner.Client("/silent"));
@@ -94,7 +89,7 @@ namespace Ixnelix.Tests
 		[Fact]
 		public void FirefoxSyncLeavesChangesInApplySetAndTheFavoritesFolderAlone()
 		{
-			string user = NewUser();
+			string user = Machine.NewUser();
 			Machine ie = new Machine(), firefox = new Machine();
 			ie.AddFavorite("Example.url", "http://example.com/");
 			ie.SetUser(user, "pw");
