@@ -155,18 +155,38 @@ namespace Ixnelix.Tests
 			}
 		}
 
+		// The first shown window of that title; a minute at most, as a busy machine may show it late.
 		static string Window(string title)
 		{
-			string window = "";
-			for (int i = 0; i < 100 && window == ""; i++)
+			for (int i = 0; i < 300; i++)
 			{
 				Thread.Sleep(200);
-				Process search = Process.Start(new ProcessStartInfo("xdotool", "search --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true });
-				window = search.StandardOutput.ReadToEnd().Trim().Split('\n')[0];
+				Process search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true });
+				string window = search.StandardOutput.ReadToEnd().Trim().Split('\n')[0];
 				search.WaitForExit();
+				if (window != "")
+				{
+					Thread.Sleep(500);
+					return window;
+				}
 			}
-			Thread.Sleep(500);
-			return window;
+			throw new TimeoutException("No window " + title);
+		}
+
+		// Runs xdotool again while it fails, as when the display did not take its connection.
+		static void Xdotool(string args)
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				using (Process xdotool = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+				{
+					xdotool.WaitForExit();
+					if (xdotool.ExitCode == 0)
+						return;
+				}
+				Thread.Sleep(500);
+			}
+			throw new InvalidOperationException("xdotool " + args);
 		}
 
 		/// <summary>Types keys into the window of that title, as a person at the keyboard (xdotool).</summary>
@@ -175,8 +195,8 @@ namespace Ixnelix.Tests
 			string window = Window(title);
 			foreach (string key in keys)
 			{
-				Process.Start("xdotool", "windowfocus " + window).WaitForExit();
-				Process.Start("xdotool", "key --window " + window + " " + key).WaitForExit();
+				Xdotool("windowfocus " + window);
+				Xdotool("key --window " + window + " " + key);
 				Thread.Sleep(500);
 			}
 		}
@@ -185,8 +205,8 @@ namespace Ixnelix.Tests
 		public static void Type(string title, string text)
 		{
 			string window = Window(title);
-			Process.Start("xdotool", "windowfocus " + window).WaitForExit();
-			Process.Start("xdotool", "type --window " + window + " " + text).WaitForExit();
+			Xdotool("windowfocus " + window);
+			Xdotool("type --window " + window + " " + text);
 			Thread.Sleep(500);
 		}
 
@@ -196,7 +216,7 @@ namespace Ixnelix.Tests
 			string window = Window(title);
 			for (int i = 0; i < points.Length; i += 2)
 			{
-				Process.Start("xdotool", "mousemove --window " + window + " " + points[i] + " " + points[i + 1] + " click 1").WaitForExit();
+				Xdotool("mousemove --window " + window + " " + points[i] + " " + points[i + 1] + " click 1");
 				Thread.Sleep(500);
 			}
 		}
