@@ -196,7 +196,7 @@ namespace Ixnelix.Tests
 			foreach (string key in keys)
 			{
 				Xdotool("windowfocus " + window);
-				Xdotool("key --window " + window + " " + key);
+				Xdotool("key " + key);    // to the focused window: one that a key closes cannot take a key-up sent to it
 				Thread.Sleep(500);
 			}
 		}
