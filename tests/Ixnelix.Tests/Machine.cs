@@ -155,14 +155,16 @@ namespace Ixnelix.Tests
 			}
 		}
 
-		// The first shown window of that title; a minute at most, as a busy machine may show it late.
+		// The topmost shown window of that title (xdotool lists them bottom first), as a message box over
+		// its window of the same title; a minute at most, as a busy machine may show it late.
 		static string Window(string title)
 		{
 			for (int i = 0; i < 300; i++)
 			{
 				Thread.Sleep(200);
 				Process search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true });
-				string window = search.StandardOutput.ReadToEnd().Trim().Split('\n')[0];
+				string window = search.StandardOutput.ReadToEnd().Trim();
+				window = window.Substring(window.LastIndexOf('\n') + 1);
 				search.WaitForExit();
 				if (window != "")
 				{
@@ -219,6 +221,13 @@ namespace Ixnelix.Tests
 				Xdotool("mousemove --window " + window + " " + points[i] + " " + points[i + 1] + " click 1");
 				Thread.Sleep(500);
 			}
+		}
+
+		/// <summary>Double-clicks a point of the window of that title.</summary>
+		public static void DoubleClick(string title, int x, int y)
+		{
+			Xdotool("mousemove --window " + Window(title) + " " + x + " " + y + " click --repeat 2 --delay 100 1");
+			Thread.Sleep(500);
 		}
 
 		/// <summary>Waits until the condition holds, at most a minute.</summary>

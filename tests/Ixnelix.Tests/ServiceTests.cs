@@ -56,5 +56,34 @@ namespace Ixnelix.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void StatusWindowStopEndsTheServiceOnlyWhenConfirmed()
+		{
+			Machine machine = new Machine();
+			machine.SetUser(Machine.NewUser(), "pw");
+			Directory.CreateDirectory(machine.Favorites);
+			using (Process tray = Process.Start(new ProcessStartInfo("trayer", "--edge top --align left --widthtype request --height 24") { UseShellExecute = false }))
+			using (Process service = machine.Launch("DallaVia.exe", ""))
+			{
+				try
+				{
+					Thread.Sleep(5000);                            // the icon docks in the tray
+					Machine.DoubleClick("panel", 12, 12);          // the tray icon opens the status window
+					Machine.Click("Ixnelix Service", 345, 30);     // Stop
+					Machine.Click("Ixnelix Service", 245, 66);     // No
+					Assert.False(service.HasExited);
+					Machine.Click("Ixnelix Service", 345, 30);     // Stop
+					Machine.Click("Ixnelix Service", 153, 66);     // Yes
+					Assert.True(Machine.Eventually(() => service.HasExited));
+				}
+				finally
+				{
+					if (!service.HasExited)
+						service.Kill();
+					tray.Kill();
+				}
+			}
+		}
 	}
 }

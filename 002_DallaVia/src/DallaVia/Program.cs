@@ -11,6 +11,7 @@ namespace Ixnelix
 	public class Program
 	{
 		public static MainForm App = null;
+		private static bool stopped = false;
 		public NotifyIcon sysTrayIcon;
 
 		private Monitor _monitor;
@@ -63,6 +64,7 @@ namespace Ixnelix
 			DialogResult result = MessageBox.Show("Are you sure you want to shutdown the Ixnelix AutoSync Service?\r\n" + "If yes, your favorites will no longer synchronize automatically.", "Ixnelix Service", MessageBoxButtons.YesNo);
 			if (result != DialogResult.Yes)
 				return;
+			stopped = true;
 			Application.Exit();
 		}
 
@@ -73,6 +75,9 @@ namespace Ixnelix
 				App = form;
 				form.ShowDialog();
 			}
+			// Stop in the status window: under Mono its Application.Exit() ends only the modal loop
+			if(stopped)
+				Application.Exit();
 		}
 
 	}
