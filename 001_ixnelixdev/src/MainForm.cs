@@ -361,6 +361,7 @@ namespace Ixnelix
 					MessageBox.Show(message);
 				}
 			}
+			frm.Dispose();
 		}
 
 		private void menuItemCheckForUpdates_Click(object sender, System.EventArgs e)
@@ -372,6 +373,7 @@ namespace Ixnelix
 		{
 			AboutForm form = new AboutForm();
 			form.ShowDialog();
+			form.Dispose();
 		}
 
 		private void buttonTest_Click(object sender, System.EventArgs e)

@@ -36,9 +36,15 @@ namespace Ixnelix
 
 		private string ConvertToString(string str)
 		{
-			int idx;
-			while ((idx = str.IndexOf("%u")) >= 0)
+			int idx = -1;
+			ushort code;
+			// a %u not followed by four hex digits is part of the name
+			while ((idx = str.IndexOf("%u", idx + 1)) >= 0)
 			{
+				if (idx + 6 > str.Length || !UInt16.TryParse(str.Substring(idx + 2, 4), System.Globalization.NumberStyles.AllowHexSpecifier, null, out code))
+				{
+					continue;
+				}
 				char character = Convert.ToChar(Convert.ToUInt16(str.Substring(idx + 2, 4), 16));
 				str = str.Replace(str.Substring(idx, 6), Convert.ToString(character));
 			}

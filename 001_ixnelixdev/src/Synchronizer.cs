@@ -84,7 +84,9 @@ namespace Ixnelix
 				FavSet remoteChangeSet = RemoteService.GetChangeSet(Properties.Default.RevisionNumber);
 				if(null == remoteChangeSet)
 				{
-					MessageBox.Show("Unable to retrieve remote changes.", "Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					if(Program.RunMode == ProgramMode.GUIMode)
+						MessageBox.Show("Unable to retrieve remote changes.", "Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					Program.ExitCode = ExitCodes.GeneralSyncError;
 					return;
 				}
 				remoteChangeSet.Save(Paths.RemoteChangeSet);
@@ -137,7 +139,8 @@ namespace Ixnelix
 					newRevision = RemoteService.SubmitChangeSet(submitChangeSet);
 					if(newRevision < 0)
 					{
-						MessageBox.Show("Error submitting changes to server.", "Error", MessageBoxButtons.OK,MessageBoxIcon.Error);
+						if(Program.RunMode == ProgramMode.GUIMode)
+							MessageBox.Show("Error submitting changes to server.", "Error", MessageBoxButtons.OK,MessageBoxIcon.Error);
 						Logger.Log.Error("Error submitting changes to server. New Revision number is " + newRevision);
 						Program.ExitCode = 4;
 						return;
@@ -149,7 +152,7 @@ namespace Ixnelix
 					if(Program.Mode == SystemMode.IE)
 					{
                         ArrayList names = FavSet.ApplyChanges(localChangeSet.FavData, RegistrySettings.GetFavsFolder());
-                        if(names.Count > 0)
+                        if(names.Count > 0 && Program.RunMode == ProgramMode.GUIMode)
                         {
                             string badList = string.Empty;
                             foreach(string name in names)
@@ -172,6 +175,7 @@ namespace Ixnelix
 				}
 				else 
 				{
+					lastSyncDate = Properties.Default.LastSyncDate;
 					if(!File.Exists(Paths.LocalMaster))
 					{
 						CreateMaster(derivedChangeSet);

@@ -31,7 +31,7 @@ namespace Ixnelix
                 processStartInfo.Arguments = " /checknow"; 
             }
 
-            Process.Start(processStartInfo);
+            Process.Start(processStartInfo).Dispose();
 		}
 	}
 }

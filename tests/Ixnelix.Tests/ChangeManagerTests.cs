@@ -61,7 +61,7 @@ namespace Ixnelix.Tests
 		}
 
 		[Fact]
-		public void MergeTakesTheNewerSaveAndKeepsANotDeleteFolderHoldingANeverSynchronizedFavorite()
+		public void MergeTakesTheNewerSaveAndTheServersFolderDeletesButKeepsAFolderHoldingANeverSynchronizedFavorite()
 		{
 			FavSet remote = new FavSet(), local = new FavSet();
 			Fav(remote, "\\", "NewerThere", New, Master);
@@ -73,6 +73,11 @@ namespace Ixnelix.Tests
 			Dir(local, "\\\\News\\", "News", ToAdd);
 			Dir(local, "\\\\Empty\\", "Empty", ToAdd);
 			Fav(local, "\\News\\", "Fresh", Old, (int)FavoriteStatus.LocalOnly);
+			Dir(remote, "\\\\Gone\\", "Gone", (int)FavoriteStatus.Deleted);
+			Dir(remote, "\\\\Busy\\", "Busy", (int)FavoriteStatus.Deleted);
+			Dir(local, "\\\\Gone\\", "Gone", ToAdd);
+			Dir(local, "\\\\Busy\\", "Busy", ToAdd);
+			Fav(local, "\\Busy\\Sub\\", "Fresh", Old, (int)FavoriteStatus.LocalOnly);
 
 			FavSet merged = ChangeManager.MergeChangeSet(remote.Favorites, remote.Directories, local);
 
@@ -82,6 +87,8 @@ namespace Ixnelix.Tests
 			Assert.Equal((int)FavoriteStatus.MasterEmpty, merged.Directories.FindByDirectoryDirName("\\\\News\\", "News").Status);
 			Assert.Equal((int)FavoriteStatus.NotDelete, merged.Directories.FindByDirectoryDirName("\\\\Empty\\", "Empty").Status);
 			Assert.NotNull(merged.Favorites.FindByDirectoryFavName("\\News\\", "Fresh"));
+			Assert.Equal((int)FavoriteStatus.Deleted, merged.Directories.FindByDirectoryDirName("\\\\Gone\\", "Gone").Status);
+			Assert.Equal((int)FavoriteStatus.MasterEmpty, merged.Directories.FindByDirectoryDirName("\\\\Busy\\", "Busy").Status);
 		}
 
 		[Fact]

@@ -63,9 +63,11 @@ namespace Ixnelix.Tests
 			Assert.True(File.Exists(Path.Combine(two.Favorites, "Other.url")));
 
 			File.Delete(Path.Combine(one.Favorites, "Example.url"));
+			Directory.Delete(Path.Combine(one.Favorites, "News"), true);
 			Assert.Equal(0, one.Client("/silent"));
 			Assert.Equal(0, two.Client("/silent"));
 			Assert.False(File.Exists(Path.Combine(two.Favorites, "Example.url")));
+			Assert.False(Directory.Exists(Path.Combine(two.Favorites, "News")));
 			Assert.True(File.Exists(Path.Combine(one.Favorites, "Other.url")));
 			Assert.Contains("<Status>666</Status>", Machine.Stored(user));
 		}

@@ -166,6 +166,7 @@ namespace Ixnelix {
         Properties.Default.ProxyPwd = Security.Encrypt ( ui.textBoxProxyPwd.Text );
         Properties.Save ( );
       }
+      ui.Dispose ( );
 
       return result;
     }
@@ -755,6 +756,7 @@ namespace Ixnelix {
       if ( favsFolderBrowserDialog.ShowDialog() == DialogResult.OK ) {
         favsDirTextBox.Text = favsFolderBrowserDialog.SelectedPath;
         _favsDirChanged = true;
+        _restoreFavsDir = false;
       }
     }
 

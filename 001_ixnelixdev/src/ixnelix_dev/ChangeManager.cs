@@ -196,7 +196,7 @@ namespace Ixnelix {
                 } else {
                     //this will take the server's deletes and pass them to the client...
                     //these will then be rolled up to the master.
-                    AddRow(mergeSet, localRow);
+                    AddRow(mergeSet, changeRow);
                 }
             }
 
@@ -210,7 +210,7 @@ namespace Ixnelix {
 
 
             //if a never synchronized folder lies within a folder marked NotDelete
-            //keep that folder intact for now.
+            //or deleted by the server, keep that folder intact for now.
             foreach (Ixnelix.Remote.FavData.DirectoryRow fRow in mergeSet.Directories)
             {
                 if ((int)FavoriteStatus.LocalOnly == fRow.Status)
@@ -218,7 +218,7 @@ namespace Ixnelix {
                     foreach (Ixnelix.Remote.FavData.DirectoryRow dRow in mergeSet.Directories)
                     {
                         string dr = fRow.Directory;
-                        if ((int)FavoriteStatus.NotDelete == dRow.Status &&
+                        if (((int)FavoriteStatus.NotDelete == dRow.Status || (int)FavoriteStatus.Deleted == dRow.Status) &&
                         dr.IndexOf(dRow.Directory) == 0)
                         {
                             Logger.Log.Debug("Can't delete this folder. Folder has never synchronized favorite in child folder: " + dRow.Directory);
@@ -229,7 +229,7 @@ namespace Ixnelix {
             }
 
             //look for never synchronized favorites in folders marked NotDelete
-            //and keep those folders intact
+            //or deleted by the server, and keep those folders intact
             foreach (Ixnelix.Remote.FavData.FavoriteRow fRow in mergeSet.Favorites)
             {
                 if ((int)FavoriteStatus.LocalOnly == fRow.Status)
@@ -237,7 +237,7 @@ namespace Ixnelix {
                     foreach (Ixnelix.Remote.FavData.DirectoryRow dRow in mergeSet.Directories)
                     {
                         string dr = "\\" + fRow.Directory;
-                        if ((int)FavoriteStatus.NotDelete == dRow.Status &&
+                        if (((int)FavoriteStatus.NotDelete == dRow.Status || (int)FavoriteStatus.Deleted == dRow.Status) &&
                         dr.IndexOf(dRow.Directory) == 0)
                         {
                             Logger.Log.Debug("Can't delete this folder. Folder has never synchronized favorite in child folder: " + dRow.Directory);

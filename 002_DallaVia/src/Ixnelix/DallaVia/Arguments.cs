@@ -35,6 +35,9 @@ namespace CommandLine.Utility
 				// Look for new parameters (-,/ or --) and a
 				// possible enclosed value (=,:)
 				Parts = Spliter.Split(Txt,3);
+				// a value (no -,/ or -- first) stays whole, as a path C:\...
+				if(Parts[0].Length > 0)
+					Parts = new string[] { Txt };
 
 				switch(Parts.Length)
 				{
