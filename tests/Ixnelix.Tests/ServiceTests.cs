@@ -58,6 +58,32 @@ namespace Ixnelix.Tests
 		}
 
 		[Fact]
+		public void ServiceWithNoClientRegisteredKeepsWatchingUntilThereIsOne()
+		{
+			Machine machine = new Machine();
+			string user = Machine.NewUser();
+			machine.SetUser(user, "pw", 2);
+			Directory.CreateDirectory(machine.Favorites);
+			Directory.Delete(Path.Combine(machine.Home, ".mono", "registry", "CurrentUser", "software", "microsoft", "internet explorer"), true);
+			using (Process service = machine.Launch("DallaVia.exe", ""))
+			{
+				try
+				{
+					Thread.Sleep(10000);                   // a forced sync finds no client to start
+					Assert.False(service.HasExited);
+					new Machine(machine.Home);             // the installer registers the client
+					machine.AddFavorite("Later.url", "http://later.example/");
+					Assert.True(Machine.Eventually(() => Machine.Stored(user).Contains("Later")));
+				}
+				finally
+				{
+					if (!service.HasExited)
+						service.Kill();
+				}
+			}
+		}
+
+		[Fact]
 		public void StatusWindowStopEndsTheServiceOnlyWhenConfirmed()
 		{
 			Machine machine = new Machine();

@@ -187,10 +187,16 @@ namespace Ixnelix
 				Syncing = true;
 				ProcessStartInfo psiUpdater = new ProcessStartInfo();
 				psiUpdater.FileName = GetClientPath();
+				// no client registered: nothing to start, and the next tick sees this sync complete
+				if(psiUpdater.FileName == String.Empty)
+					return;
 				psiUpdater.UseShellExecute = false;
 				psiUpdater.WorkingDirectory = Application.StartupPath;
 				psiUpdater.Arguments = args;
+				Process previous = ixnelixProcess;
 				ixnelixProcess = Process.Start(psiUpdater);
+				if(previous != null)
+					previous.Dispose();
 			}
 		}
 		
