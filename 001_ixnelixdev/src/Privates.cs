@@ -45,7 +45,7 @@ namespace Ixnelix
 				{
 					continue;
 				}
-				char character = Convert.ToChar(Convert.ToUInt16(str.Substring(idx + 2, 4), 16));
+				char character = Convert.ToChar(code);
 				str = str.Replace(str.Substring(idx, 6), Convert.ToString(character));
 			}
 			return str;
