@@ -5,10 +5,8 @@ using System.Diagnostics;
 namespace Ixnelix {
     class ChangeManager {
         public static FavSet GetChangeSet(FavSet localMaster, FavSet localSet) {
-            string thisMethod = "localMaster";
-            Trace.WriteLine(thisMethod, localMaster.Favorites.Rows.Count.ToString());                        
-            thisMethod = "currentSet";
-            Trace.WriteLine(thisMethod,localSet.Favorites.Rows.Count.ToString());
+            Trace.WriteLine("localMaster", localMaster.Favorites.Rows.Count.ToString());                        
+            Trace.WriteLine("currentSet",localSet.Favorites.Rows.Count.ToString());
 
             FavSet changeSet = new FavSet();
 

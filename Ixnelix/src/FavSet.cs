@@ -514,7 +514,6 @@ namespace Ixnelix
 
 		public static FavSet CreateLocalSet(string setPath)
 		{
-			DateTime startTime = DateTime.Now;
 			FavSet set = new FavSet();
 			set.Create(RegistrySettings.GetFavsFolder());
 			if (File.Exists(setPath)) // remove file first :(

@@ -11,7 +11,6 @@ namespace Ixnelix
 	{
 		public ProgressStepDelegate Step;
 
-		public System.Windows.Forms.StatusBar MainStatusBar;
 		private System.Windows.Forms.Button syncButton;
 		public System.Windows.Forms.ProgressBar ProgressBar;
 		public System.Windows.Forms.Label StatusLabel;

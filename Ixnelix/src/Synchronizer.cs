@@ -100,7 +100,6 @@ namespace Ixnelix
 				SetStatusBar(2, "MG:" + mergeSet.Favorites.Count);
 
 				// Diff current set with the local master to derive changes
-				FavSet submitChangeSet = new FavSet();
 				if(File.Exists(Paths.LocalMaster))
 				{
 					Logger.Log.Info("LocalMaster exists, getting change set");
@@ -116,11 +115,10 @@ namespace Ixnelix
 				}
 
 				// Derive the diff between mergeset and localset
-				FavSet localChangeSet = new FavSet();
-				localChangeSet = ChangeManager.GetDiffSet(localSet, mergeSet);
+				FavSet localChangeSet = ChangeManager.GetDiffSet(localSet, mergeSet);
 
 				// Create changeset that needs to be uploaded
-				submitChangeSet = ChangeManager.SubtractSets(derivedChangeSet, remoteChangeSet); 
+				FavSet submitChangeSet = ChangeManager.SubtractSets(derivedChangeSet, remoteChangeSet); 
 				submitChangeSet.Save(Paths.SubmitChangeSet);
 				SetStatusBar(4, "SS:" + submitChangeSet.FavData.Favorite.Count);
 				derivedChangeSet.Save(Paths.LocalChangeSet);
@@ -142,7 +140,7 @@ namespace Ixnelix
 						if(Program.RunMode == ProgramMode.GUIMode)
 							MessageBox.Show("Error submitting changes to server.", "Error", MessageBoxButtons.OK,MessageBoxIcon.Error);
 						Logger.Log.Error("Error submitting changes to server. New Revision number is " + newRevision);
-						Program.ExitCode = 4;
+						Program.ExitCode = ExitCodes.BadNewRevision;
 						return;
 					}
 
@@ -186,7 +184,7 @@ namespace Ixnelix
 			{
 				Program.ShowErrorDialog(ex);
 				Logger.Exception(ex);
-				Program.ExitCode = 5;
+				Program.ExitCode = ExitCodes.GeneralSyncError;
 				return;
 			}
 
