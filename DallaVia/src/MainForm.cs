@@ -185,16 +185,16 @@ namespace Ixnelix
 			if(ixnelixProcess == null || ixnelixProcess.HasExited)
 			{
 				Syncing = true;
-				ProcessStartInfo psiUpdater = new ProcessStartInfo();
-				psiUpdater.FileName = GetClientPath();
+				ProcessStartInfo psiClient = new ProcessStartInfo();
+				psiClient.FileName = GetClientPath();
 				// no client registered: nothing to start, and the next tick sees this sync complete
-				if(psiUpdater.FileName == String.Empty)
+				if(psiClient.FileName == String.Empty)
 					return;
-				psiUpdater.UseShellExecute = false;
-				psiUpdater.WorkingDirectory = Application.StartupPath;
-				psiUpdater.Arguments = args;
+				psiClient.UseShellExecute = false;
+				psiClient.WorkingDirectory = Application.StartupPath;
+				psiClient.Arguments = args;
 				Process previous = ixnelixProcess;
-				ixnelixProcess = Process.Start(psiUpdater);
+				ixnelixProcess = Process.Start(psiClient);
 				if(previous != null)
 					previous.Dispose();
 			}
@@ -215,7 +215,7 @@ namespace Ixnelix
 		public static string GetFavsFolder() 
 		{
 			RegistryKey k = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders");
-			string favs = (string)k.GetValue("Favorites").ToString();
+			string favs = k.GetValue("Favorites").ToString();
 			k.Close();
 			return favs;
 		}
